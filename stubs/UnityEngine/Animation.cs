@@ -21,7 +21,7 @@ namespace UnityEngine
 
         public void AddClip(AnimationClip clip, string name)
         {
-            this.states[name] = new AnimationState { clip = clip, name = name };
+            this.states[name] = new AnimationState { clip = clip };
         }
 
         public bool Play(string name)
@@ -99,7 +99,6 @@ namespace UnityEngine
     public class AnimationState
     {
         public AnimationClip clip;
-        public string name;
         public int layer;
         public float time;
         public float speed = 1;
