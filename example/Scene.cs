@@ -103,8 +103,10 @@ public static class Scene
         gage.LevelUpEffect = levelUp;
         gage.GageGroup = gageGroup;
         gage.TimeGage = Make("TimeGage", gageGroup).AddComponent<UISprite>();
+        gage.TimeGage.spriteName = "gage_time";
         gage.TimeLabel = Make("TimeLabel", gageGroup).AddComponent<UILabel>();
         gage.VoiceGage = Make("VoiceGage", gageGroup, 0, -40).AddComponent<UISprite>();
+        gage.VoiceGage.spriteName = "gage_voice";
         gage.VoiceLabel = Make("VoiceLabel", gageGroup, 0, -40).AddComponent<UILabel>();
         gage.LevelLabel = Make("LevelLabel", gageObject, -300).AddComponent<UISprite>();
 
