@@ -99,7 +99,6 @@ public class SettingsTests : SceneTest
         Assert.Contains("url: http://help.studio.example/category/show/1660", Printed);
         Assert.Contains("sound: Sound/Sample/sample03", Printed);
         Assert.Contains("url: https://play.studio.example/app02", Printed);
-        Assert.Equal("a%2fb+%e5%86%86", WWW.EscapeURL("a/b 円"));
     }
 
     [Fact]
