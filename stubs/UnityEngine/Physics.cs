@@ -12,7 +12,7 @@ namespace UnityEngine
 
         public static Camera main
         {
-            get { return Engine.Objects().Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
+            get { return Engine.Active<Camera>().FirstOrDefault(c => c.gameObject.tag == "MainCamera"); }
         }
 
         private Vector3 HalfSize
@@ -64,7 +64,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             hitInfo = new RaycastHit { distance = float.MaxValue };
-            foreach (var box in Engine.Objects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider>()).Where(b => b.enabled))
+            foreach (var box in Engine.Active<BoxCollider>().Where(b => b.enabled))
             {
                 var d = box.Hit(ray);
                 if (d <= distance && d < hitInfo.distance)
