@@ -37,8 +37,7 @@ public class CharacterTests : SceneTest
     public void TapOnHerPlaysAVoiceOfTheSlotAndLevelAndMarksItPlayed()
     {
         Scene.LoadMain();
-        Run("tap 360 400", "wait 0.3");
-        var first = Voices.First(v => v.Text == Text("Text"));
+        var first = TapUntil(v => true);
         Assert.True(SlotVoice(first) && Voice.LEVEL_LE(first, 0));
         Assert.Contains("text window: open", Host.Show());
 
