@@ -10,17 +10,27 @@ public static class Host
 {
     public static void Main(string[] args)
     {
-        if (args.Length > 0 && args[0] == "DeleteData")
-        {
-            Scene.LoadDeleteData();
-        }
-        else
-        {
-            Scene.LoadMain();
-        }
+        Load(args);
         string line;
         while ((line = Console.ReadLine()) != null && Execute(line))
         {
+        }
+    }
+
+    // Loads the scene the arguments name, on the screen size that may follow: width, then height.
+    public static void Load(params string[] args)
+    {
+        var deleteData = args.Length > 0 && args[0] == "DeleteData";
+        var size = args.Skip(deleteData ? 1 : 0).Select(int.Parse).ToArray();
+        var width = size.Length == 2 ? size[0] : 720;
+        var height = size.Length == 2 ? size[1] : 1280;
+        if (deleteData)
+        {
+            Scene.LoadDeleteData(width, height);
+        }
+        else
+        {
+            Scene.LoadMain(width, height);
         }
     }
 
@@ -116,12 +126,17 @@ public static class Host
         {
             var analog = Scene.Find("AnalogClock");
             text.AppendLine("background: " + VisibleTexture(bg.GetComponent<Renderer>().material).name);
+            text.AppendLine(string.Format(CultureInfo.InvariantCulture, "background x: {0:0.##}", bg.transform.localPosition.x));
+            text.AppendLine(string.Format(CultureInfo.InvariantCulture, "main UI x: {0:0.##}", Scene.Find("MainUI").transform.localPosition.x));
             text.AppendLine("text window: " + (Scene.Find("TextWindow").transform.localScale.y > 0 ? "open" : "closed"));
             if (analog.activeInHierarchy)
             {
                 text.AppendLine(string.Format(CultureInfo.InvariantCulture, "clock hands: hour {0} minute {1} second {2}", Angle("Hour"), Angle("Minute"), Angle("Second")));
             }
             text.AppendLine("camera: " + Scene.Find("MainCamera").transform.localPosition);
+            text.AppendLine(string.Format(CultureInfo.InvariantCulture, "orthographic size: {0:0.00}", Scene.Find("MainCamera").GetComponent<Camera>().orthographicSize));
+            var root = Scene.Find("UIRoot").GetComponent<UIRoot>();
+            text.AppendLine("UI root: " + root.scalingStyle + ", manualHeight " + root.manualHeight);
             text.AppendLine("character scale: " + Scene.Find("BoundaryAxis").transform.localScale.x.ToString("0.00", CultureInfo.InvariantCulture));
             text.AppendLine("settings panel: " + Scene.Find("UIConfig").transform.localPosition);
             text.AppendLine("ui open: " + Scene.Find("App").GetComponent<App>().UIActive);

@@ -6,20 +6,20 @@ using UnityEngine;
 
 public static class Scene
 {
-    public static void LoadMain()
+    public static void LoadMain(int width = 720, int height = 1280)
     {
-        Load(BuildMain);
+        Load(BuildMain, width, height);
     }
 
-    public static void LoadDeleteData()
+    public static void LoadDeleteData(int width = 720, int height = 1280)
     {
-        Load(() => Make("DeleteData", null).AddComponent<DeleteData>());
+        Load(() => Make("DeleteData", null).AddComponent<DeleteData>(), width, height);
     }
 
-    private static void Load(System.Action build)
+    private static void Load(System.Action build, int width, int height)
     {
-        Screen.width = 720;
-        Screen.height = 1280;
+        Screen.width = width;
+        Screen.height = height;
         Gesture.onShortTapE = null;
         Gesture.onSwipeE = null;
         Gesture.onPinchE = null;
@@ -116,7 +116,6 @@ public static class Scene
         textWindow.animation.AddClip(Curve("m_LocalScale.y", 0, 1, 0.2f), "textWin@show");
         character.TextWindow = textWindow.AddComponent<TextWindow>();
         character.TextWindow.Text = Make("Text", textWindow).AddComponent<UILabel>();
-        Box(Make("ConfigButton", mainUI, -300, -580), 100, 100);
 
         var app = Make("App", null).AddComponent<App>();
         app.AppName = "Madoka Clock";
@@ -146,7 +145,7 @@ public static class Scene
         sideBar.SizeWholeCollider = Make("SizeWholeCollider", sideBarObject, 0, 0, 10);
         Box(sideBar.SizeWholeCollider, 720, 1280);
         sideBar.SideBG = Make("SideBG", sideBarObject);
-        sideBar.CloseButton = Make("CloseButton", sideBarObject);
+        sideBar.CloseButton = Button("CloseButton", sideBarObject, 300, 300, sideBarObject, "CloseUI", "BackChara");
         sideBar.BGSelect = Make("BGSelect", sideBarObject);
         Checkbox("BG0", sideBar.BGSelect, 150, 100, bg, "ChangeBG0");
         Checkbox("BG1", sideBar.BGSelect, 150, -100, bg, "ChangeBG1");
@@ -156,14 +155,15 @@ public static class Scene
         Clips(config, "setting@show", "setting@show2", "setting@show3");
         var uiConfig = config.AddComponent<UIConfig>();
         uiConfig.App = app;
+        Button("ConfigButton", mainUI, -300, -580, config, "OpenUI");
         var layer1 = Make("Layer1", config);
         var layer2 = Make("Layer2", config);
-        uiConfig.RootView = View("RootView", layer1, app, null);
+        uiConfig.RootView = View("RootView", layer1, app, null, config.animation);
         app.VoiceListView = new List<GameObject>();
         app.VoiceListLabel = new List<UILabel>();
         var lists = new[] { "Morning", "DayTime", "Night" }.Select((n, i) =>
         {
-            var view = View(n + "View", layer2, app, uiConfig.RootView);
+            var view = View(n + "View", layer2, app, uiConfig.RootView, config.animation);
             app.VoiceListView.Add(view.gameObject);
             var button = Make(n + "Button", config, -240 + 240 * i, -200);
             Box(button, 240, 80);
@@ -231,13 +231,37 @@ public static class Scene
         return checkbox;
     }
 
-    private static UIView View(string name, GameObject layer, App app, UIView previous)
+    // A button whose UIButtonMessage components send each function name to the target.
+    private static GameObject Button(string name, GameObject parent, float x, float y, GameObject target, params string[] functionNames)
+    {
+        var go = Make(name, parent, x, y);
+        Box(go, 100, 100);
+        foreach (var functionName in functionNames)
+        {
+            var message = go.AddComponent<UIButtonMessage>();
+            message.target = target;
+            message.functionName = functionName;
+        }
+        return go;
+    }
+
+    // A settings view with its close button, which also slides the settings away, and a back button
+    // when it has a previous view.
+    private static UIView View(string name, GameObject layer, App app, UIView previous, Animation settings)
     {
         var view = Make(name, layer).AddComponent<UIView>();
         view.App = app;
         view.PrevView = previous;
         view.ContentPane = Make(name + "Content", view.gameObject).AddComponent<UIPanel>();
         view.ContentPane.gameObject.AddComponent<UIDraggablePanel>();
+        var slide = Button(name + "Close", view.gameObject, 300, 580, view.gameObject, "CloseView").AddComponent<UIButtonPlayAnimation>();
+        slide.target = settings;
+        slide.clipName = "setting@show";
+        slide.playDirection = AnimationOrTween.Direction.Reverse;
+        if (previous)
+        {
+            Button(name + "Back", view.gameObject, -300, 580, view.gameObject, "BackView");
+        }
         return view;
     }
 }

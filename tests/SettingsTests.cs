@@ -17,7 +17,7 @@ public class SettingsTests : SceneTest
         Assert.Equal(new Vector4(360, -469, 720, 939), Get<UIPanel>("MorningViewContent").clipRange);
         Assert.False(Open("RootView") || Open("MorningView"));
 
-        Run("send UIConfig OpenUI", "wait 0.08");
+        Run("click ConfigButton", "wait 0.08");
         Assert.InRange(Scene.Find("UIConfig").transform.localPosition.y, -1000, -100);
         Run("wait 0.2");
         Assert.Equal(0, Scene.Find("UIConfig").transform.localPosition.y);
@@ -25,12 +25,16 @@ public class SettingsTests : SceneTest
 
         Run("click MorningButton", "click NightButton");
         Assert.True(Open("MorningView") && !Open("NightView"));
-        Run("send MorningView BackView", "click NightButton");
+        Run("click MorningViewBack", "click NightButton");
         Assert.True(Open("NightView") && Open("RootView") && Get<App>("App").UIActive);
 
-        Run("send NightView CloseView");
+        Run("click NightViewClose", "wait 0.08");
         Assert.False(Open("NightView") || Open("RootView") || Get<App>("App").UIActive);
-        Run("send UIConfig OpenUI", "send RootView BackView", "send UIConfig OpenUI");
+        Assert.InRange(Scene.Find("UIConfig").transform.localPosition.y, -1000, -100);
+        Run("wait 0.2", "tap 360 440", "wait 0.3");
+        Assert.Contains("settings panel: (0.00, -1280.00, -10.00)", Host.Show());
+        Assert.Contains("text window: open", Host.Show());
+        Run("click ConfigButton", "send RootView BackView", "click ConfigButton");
         Assert.False(Open("RootView"));
     }
 
@@ -47,7 +51,7 @@ public class SettingsTests : SceneTest
         Run("click BGSelectButton");
         Assert.True(Open("BGSelect") && !Open("ClothSelect"));
 
-        Run("send SideBar CloseUI", "send SideBar BackChara", "wait 0.2");
+        Run("click CloseButton", "wait 0.2");
         Assert.False(Get<App>("App").UIActive || Open("SideBG") || Open("BGSelect"));
         Assert.DoesNotContain(Scene.Find("SideBar").GetComponentsInChildren<UICheckbox>(), c => c.isChecked);
         Assert.Contains("camera: (0.00, 0.00, -5.00)", Host.Show());
@@ -106,7 +110,7 @@ public class SettingsTests : SceneTest
     {
         var keys = new[] { "bg_type", "cloth_type", "level", "clock_design", "clock_display", "seconds", "chara_pos_x", "chara_pos_y", "chara_scale", "voice1001", "voice3201" };
         keys.ToList().ForEach(k => PlayerPrefs.SetString(k, "True"));
-        Scene.LoadDeleteData();
+        Host.Load("DeleteData");
         Run("tap 250 640", "tap 360 580");
         Assert.True(keys.All(PlayerPrefs.HasKey));
         Run("tap 360 640");
@@ -117,14 +121,12 @@ public class SettingsTests : SceneTest
     [Fact]
     public void ScreenFitFollowsTheAspect()
     {
-        Scene.LoadMain();
-        Assert.Equal(0.5f / (720f / 1280f), Get<Camera>("MainCamera").orthographicSize, 4);
-        var root = Get<UIRoot>("UIRoot");
-        Assert.Equal(UIRoot.Scaling.FixedSize, root.scalingStyle);
-        Assert.Equal(1280, root.manualHeight);
-        Screen.height = 1560;
-        Run("wait 0.02");
-        Assert.Equal(1560, root.manualHeight);
-        Assert.Equal(1, root.minimumHeight);
+        Host.Load();
+        Assert.Contains("orthographic size: 0.89", Host.Show());
+        Assert.Contains("UI root: FixedSize, manualHeight 1280", Host.Show());
+        Host.Load("1080", "2400");
+        Assert.Contains("orthographic size: 1.11", Host.Show());
+        Assert.Contains("UI root: FixedSize, manualHeight 1600", Host.Show());
+        Assert.Equal(1, Get<UIRoot>("UIRoot").minimumHeight);
     }
 }
