@@ -129,5 +129,7 @@ public class CharacterTests : SceneTest
         Assert.Contains("text window: closed", Host.Show());
         Run("send RootView CloseView", "tap 360 400", "wait 0.3");
         Assert.Contains("text window: open", Host.Show());
+        Run("click ConfigButton", "click RootViewClose", "wait 0.3", "tap 360 400", "send UIConfig OpenUI", "wait 0.3");
+        Assert.Contains("text window: closed", Host.Show());
     }
 }

@@ -9,6 +9,7 @@ public class TextWindow : MonoBehaviour {
 	}
 
 	public void Close(){
+		this.animation.Stop("textWin@show");
 		this.transform.localScale = new Vector3(1, 0, 1);
 	}
 }
