@@ -12,8 +12,19 @@ public static class Host
     {
         Load(args);
         string line;
-        while ((line = Console.ReadLine()) != null && Execute(line))
+        while ((line = Console.ReadLine()) != null)
         {
+            try
+            {
+                if (!Execute(line))
+                {
+                    return;
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine("bad command: " + line);
+            }
         }
     }
 

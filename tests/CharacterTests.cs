@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,15 @@ public class CharacterTests : SceneTest
         var played = Voices.Count(v => v.IsPlayed && SlotVoice(v));
         Assert.Contains("(" + played + "/26)", string.Join(" ", new[] { "MorningLabel", "DayTimeLabel", "NightLabel" }.Select(Text)));
         Assert.Equal(string.Format("{0:000}/012", Voices.Count(v => v.IsPlayed && Voice.LEVEL_EQ(v, 0))), Text("VoiceLabel"));
+    }
+
+    [Fact]
+    public void AMistypedTapIsRefusedAndTheNextOneReachesHer()
+    {
+        Console.SetIn(new StringReader("tap 360\ntap 360 400\nwait 0.3\nshow\n"));
+        Host.Main(new string[0]);
+        Assert.Contains("bad command: tap 360", Printed);
+        Assert.Contains("text window: open", Printed);
     }
 
     [Fact]
