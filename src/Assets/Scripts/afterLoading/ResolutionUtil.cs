@@ -9,7 +9,7 @@ public class ResolutionUtil : MonoBehaviour {
 	}
 
 	private void FitAspectRatio(){
-		float aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 		float ratio = 0.5f / (ResolutionUtil.DEFAULT_HALF_ASPECT * aspect);
 		Camera self = gameObject.GetComponent<Camera>();
 		if(self){

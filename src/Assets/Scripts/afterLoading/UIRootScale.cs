@@ -9,7 +9,7 @@ public class UIRootScale : MonoBehaviour {
     public float ratio{
         get{
             return uiRoot_ ? 
-                (float)Screen.height / (float)uiRoot_.manualHeight :
+                (float)Screen.height / uiRoot_.manualHeight :
                 1f;
         }
     }
@@ -27,8 +27,8 @@ public class UIRootScale : MonoBehaviour {
         if(manualWidth <= 0 || manualHeight <= 0) {return;}
 
         int fixedHeight = manualHeight;
-        var aspect = ((float)Screen.height * (float)manualWidth) /
-            ((float)Screen.width * (float)fixedHeight);
+        var aspect = ((float)Screen.height * manualWidth) /
+            ((float)Screen.width * fixedHeight);
         if(aspect > 1.0f){
             fixedHeight = (int)(fixedHeight * aspect);
         }

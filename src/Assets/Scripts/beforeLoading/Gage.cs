@@ -94,7 +94,7 @@ public class Gage : MonoBehaviour {
 			this.playedVoices = list.Count(v => v.IsPlayed);
 			this.maxVoice = list.Count();
 			this.VoiceLabel.text = string.Format("{0:000}/{1:000}", playedVoices, maxVoice);
-			this.VoiceGage.fillAmount = (float)playedVoices / (float)maxVoice;
+			this.VoiceGage.fillAmount = (float)playedVoices / maxVoice;
 		}else{
 			this.HideGage();
 		}
@@ -114,9 +114,9 @@ public class Gage : MonoBehaviour {
 	}
 	
 	private void UpdateTimeGage(){
-		var time = TimeSpan.FromSeconds((double)this.Seconds);
+		var time = TimeSpan.FromSeconds(this.Seconds);
 		this.TimeLabel.text = string.Format("{0:00}:{1:00}:{2:00}", time.Hours, time.Minutes, time.Seconds);
-		this.TimeGage.fillAmount = (float)(MAX_SECONDS - this.Seconds) / (float)MAX_SECONDS;
+		this.TimeGage.fillAmount = (float)(MAX_SECONDS - this.Seconds) / MAX_SECONDS;
 	}
 
 	public void UpdateVoiceList(Voice voice){
@@ -127,7 +127,7 @@ public class Gage : MonoBehaviour {
 			this.LevelUp();
 		if(!this.IsLevelMax()){
 			this.VoiceLabel.text = string.Format("{0:000}/{1:000}", playedVoices, maxVoice);
-			this.VoiceGage.fillAmount = (float)playedVoices / (float)maxVoice;
+			this.VoiceGage.fillAmount = (float)playedVoices / maxVoice;
 		}
 	}
 
