@@ -70,9 +70,7 @@ public class Character : MonoBehaviour
                 else if (hitInfo.collider.gameObject == this.BustArea && !hitUIInfo)
                 {
                     var level = PlayerPrefs.HasKey("level") ? PlayerPrefs.GetInt("level") : 0;
-                    var tmpvoice = this.voiceList.Where(i => Voice.BUST_TOUCH(i) && Voice.LEVEL_LE(i, level)).OrderByDescending(i => i.No).First();
-
-                    SpeakVoice(tmpvoice);
+                    SpeakVoice(this.voiceList.Where(i => Voice.BUST_TOUCH(i) && Voice.LEVEL_LE(i, level)).OrderByDescending(i => i.No).First());
                 }
             }
             else if (!hitUIInfo)

@@ -15,9 +15,8 @@ public class UIView : MonoBehaviour {
 	}
 
 	void Start(){
-		GameObject content_pane = this.ContentPane.gameObject;
 		this.gameObject.SetActive(true);
-		var view = content_pane.GetComponent<UIDraggablePanel>();
+		var view = this.ContentPane.GetComponent<UIDraggablePanel>();
 		view.ResetPosition();
 		this.gameObject.SetActive(false);
 	}
