@@ -59,21 +59,21 @@ public class Character : MonoBehaviour
             }
             var ray = Camera.main.ScreenPointToRay(v);
             var hitInfo = new RaycastHit();
-            var hitUIInfo = UICamera.Raycast(v, ref hitInfo);
+            var hitUI = UICamera.Raycast(v, ref hitInfo);
 
             if (Physics.Raycast(ray, out hitInfo, 100))
             {
-                if (hitInfo.collider.gameObject == this.CharacterArea && !hitUIInfo)
+                if (hitInfo.collider.gameObject == this.CharacterArea && !hitUI)
                 {
                     SpeakVoice(this.GetContextVoice());
                 }
-                else if (hitInfo.collider.gameObject == this.BustArea && !hitUIInfo)
+                else if (hitInfo.collider.gameObject == this.BustArea && !hitUI)
                 {
                     var level = PlayerPrefs.HasKey("level") ? PlayerPrefs.GetInt("level") : 0;
                     SpeakVoice(this.voiceList.Where(i => Voice.BUST_TOUCH(i) && Voice.LEVEL_LE(i, level)).OrderByDescending(i => i.No).First());
                 }
             }
-            else if (!hitUIInfo)
+            else if (!hitUI)
             {
                 var timeSlot = GetTimeSlotPredicateBG(this.Clock.GetTimeSlot());
                 var voice = this.voiceList.Where(i => timeSlot(i, BackgroundImage.BGType)).OrderBy(_ => Guid.NewGuid()).FirstOrDefault();

@@ -173,8 +173,8 @@ public class UISideBar : MonoBehaviour {
 		}
 		if(!this.App.UIActive){return;}
 
-		var multiplyVariable = -e.magnitude / 90;
-		Vector3 scaleOffset = new Vector3(multiplyVariable, multiplyVariable, multiplyVariable);
+		var scaleStep = -e.magnitude / 90;
+		Vector3 scaleOffset = new Vector3(scaleStep, scaleStep, scaleStep);
 		this.BoundaryAxis.transform.localScale += scaleOffset;
 		Vector3 p1OnScreen =  this.CharacterCamera.WorldToScreenPoint(ScaleBoundary[0].transform.position);
 		Vector3 p2OnScreen = this.CharacterCamera.WorldToScreenPoint(ScaleBoundary[1].transform.position);
