@@ -81,17 +81,17 @@ public class App : MonoBehaviour
 
     private void CreateVoiceList(GameObject list, IEnumerable<Voice> voiceList)
     {
-        foreach (var v in voiceList.Select((v, index) => new {v = v, i = index}))
+        foreach (var item in voiceList.Select((v, index) => new {Voice = v, Index = index}))
         {
             var instanceObject = Instantiate(this.VoiceListItemPrefab) as GameObject;
             var voiceButton = instanceObject.transform.FindChild("Voice Button");
-            voiceButton.name = "voice" + v.v.No;
+            voiceButton.name = "voice" + item.Voice.No;
             var voiceEventListener = voiceButton.GetComponent<VoiceEventListener>();
             voiceEventListener.App = this;
-            voiceEventListener.Button.isEnabled = v.v.IsPlayed;
-            voiceEventListener.Label.text = v.v.IsPlayed ? Voice.CutString(v.v.Text) : "？？？？？";
+            voiceEventListener.Button.isEnabled = item.Voice.IsPlayed;
+            voiceEventListener.Label.text = item.Voice.IsPlayed ? Voice.CutString(item.Voice.Text) : "？？？？？";
             instanceObject.transform.parent = list.transform;
-            instanceObject.transform.localPosition = new Vector3(0, -131 * v.i, 0);
+            instanceObject.transform.localPosition = new Vector3(0, -131 * item.Index, 0);
             instanceObject.transform.localScale = Vector3.one;
             Destroy(instanceObject.GetComponent<UIPanel>());
         }
