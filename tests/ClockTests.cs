@@ -24,7 +24,7 @@ public class ClockTests : SceneTest
     // Either of the minutes around the assertion, as the wall clock may tick in between.
     private static string[] Times(string format, bool h12)
     {
-        return new[] { DateTime.Now.AddMinutes(-1), DateTime.Now }.Select(t => string.Format(format, h12 ? t.Hour % 12 : t.Hour, t.Minute)).ToArray();
+        return new[] { DateTime.Now.AddMinutes(-1), DateTime.Now }.Select(t => string.Format(format, h12 ? (t.Hour + 11) % 12 + 1 : t.Hour, t.Minute)).ToArray();
     }
 
     [Fact]
@@ -48,6 +48,23 @@ public class ClockTests : SceneTest
         Assert.Contains(Text("Time"), Times("{0:00}:{1:00}", true));
         Assert.True(Scene.Find("AmPm").activeInHierarchy);
         Assert.Equal(DateTime.Now.Hour >= 12 ? "clock_12_pm" : "clock_12_am", Get<UISprite>("AmPm").spriteName);
+
+        // In a zone where it is now the noon hour, which reads 12, not 00.
+        var zone = Environment.GetEnvironmentVariable("TZ");
+        var offset = (36 - DateTime.UtcNow.Hour) % 24;
+        try
+        {
+            Environment.SetEnvironmentVariable("TZ", offset > 14 ? "Etc/GMT+" + (24 - offset) : "Etc/GMT-" + offset);
+            TimeZoneInfo.ClearCachedData();
+            Scene.LoadMain();
+            Assert.Contains(Text("Time"), Times("{0:00}:{1:00}", true));
+            Assert.StartsWith("12", Times("{0:00}", true)[1]);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 
     [Fact]

@@ -86,12 +86,12 @@ public class Clock : MonoBehaviour
             }
             else
             {
-                Time.text = String.Format("{0:00}:{1:00}", Format == ClockFormat.H12 ? now.Hour % 12 : now.Hour, now.Minute);
+                Time.text = String.Format("{0:00}:{1:00}", Format == ClockFormat.H12 ? (now.Hour + 11) % 12 + 1 : now.Hour, now.Minute);
                 Date.text = now.ToString("yyyy/MM/dd(ddd)", new CultureInfo("en-US"));
                 AmPm.spriteName = now.Hour >= 12 ?"clock_12_pm":"clock_12_am";
                 yield return new WaitForSeconds(0.5f);
                 now = DateTime.Now;
-                Time.text = String.Format("{0:00} {1:00}", Format == ClockFormat.H12 ? now.Hour % 12 : now.Hour, now.Minute);
+                Time.text = String.Format("{0:00} {1:00}", Format == ClockFormat.H12 ? (now.Hour + 11) % 12 + 1 : now.Hour, now.Minute);
             }
             yield return new WaitForSeconds(0.5f);
         }
