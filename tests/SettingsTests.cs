@@ -91,6 +91,11 @@ public class SettingsTests : SceneTest
         Assert.Equal(0.1f, Scene.Find("MainCamera").transform.localPosition.y, 4);
         Run("click SizeButton");
         Assert.True(Scene.Find("SizeButton").GetComponent<BoxCollider>().enabled);
+
+        // A destroyed side bar takes no more pinches.
+        UnityEngine.Object.Destroy(Scene.Find("SideBar"));
+        Run("pinch -9");
+        Assert.Equal(0.6f, Scene.Find("BoundaryAxis").transform.localScale.x, 4);
     }
 
     [Fact]

@@ -80,12 +80,27 @@ namespace UnityEngine
             {
                 component.gameObject.components.Remove(component);
                 component.destroyed = true;
+                CallOnDestroy(component);
                 return;
             }
             var go = (GameObject)obj;
             go.transform.parent = null;
             Engine.roots.Remove(go);
-            go.Walk(false, g => { g.destroyed = true; });
+            go.Walk(false, g =>
+            {
+                g.destroyed = true;
+                g.components.ToList().ForEach(CallOnDestroy);
+            });
+        }
+
+        // Unity calls OnDestroy on a destroyed behaviour that was awoken.
+        private static void CallOnDestroy(Component component)
+        {
+            var behaviour = component as Behaviour;
+            if (behaviour != null && behaviour.awoken)
+            {
+                Engine.Call(behaviour, "OnDestroy", null);
+            }
         }
     }
 

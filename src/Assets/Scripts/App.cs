@@ -55,6 +55,11 @@ public class App : MonoBehaviour
         UpdatePlayedVoiceCount();
     }
 
+    private void OnDestroy()
+    {
+        Gesture.onSwipeE -= ScrollImage;
+    }
+
     public void UpdateVoiceList(Voice voice)
     {
         this.VoiceListView.ForEach(i => { i.SetActive(true); });

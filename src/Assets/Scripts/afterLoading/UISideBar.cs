@@ -67,6 +67,12 @@ public class UISideBar : MonoBehaviour {
 		this.DisableSizeWholeCollider();
 		this.DisActiveButtons();
 	}
+	void OnDestroy(){
+		Gesture.onPinchE -= OnPinch;
+		Gesture.onDraggingStartE -= OnDraggingStart;
+		Gesture.onDraggingE -= OnDragging;
+		Gesture.onDraggingEndE -= OnDraggingEnd;
+	}
 	public void OpenUI(){
 		if(!this.App.UIActive){
 			var clip = this.CharaCamera.animation["mainCam@step_aside"].clip;
