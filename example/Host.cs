@@ -108,7 +108,7 @@ public static class Host
     {
         var target = Scene.Find(name);
         var collider = target == null ? null : target.GetComponent<BoxCollider>();
-        if (target == null || !target.activeInHierarchy || (collider != null && !collider.enabled))
+        if (target == null || !target.activeInHierarchy || collider == null || !collider.enabled)
         {
             Console.WriteLine(name + " takes no click");
             return;

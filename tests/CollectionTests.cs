@@ -22,8 +22,9 @@ public class CollectionTests : SceneTest
         Assert.Equal("？？？？？", Text("voice1002"));
         Assert.Same(Scene.Find("voice1002").GetComponent<UILabel>(), Get<VoiceEventListener>("voice1002").Label);
 
-        Run("send UIConfig OpenUI", "click MorningButton", "click voice1002", "click voice1001");
+        Run("send UIConfig OpenUI", "click MorningButton", "click voice1002", "click MorningLabel", "click voice1001");
         Assert.Contains("voice1002 takes no click", Printed);
+        Assert.Contains("MorningLabel takes no click", Printed);
         Assert.Contains("sound: Sound/Voice/voice1001", Printed);
         Assert.DoesNotContain("sound: Sound/Voice/voice1002", Printed);
     }
